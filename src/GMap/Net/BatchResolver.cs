@@ -210,25 +210,19 @@ namespace RaldaNo.GMap.Net
                                                                             // captured, so the count may come out short.
                                                                             ++processed;
 
-                                                                            // Adds one extra step of 100 / Count on top of the
-                                                                            // share done. For 4 locations, the first result
-                                                                            // reports 1*100/4 + 100/4 = 50. With more than 100
-                                                                            // locations the extra step is 0 because of integer
-                                                                            // division.
+                                                                            // Integer percentage of finished locations; the
+                                                                            // explicit 100 after WhenAll covers rounding down.
                                                                             progress.Report(processed * 100 /
-                                                                                            locations.Count +
-                                                                                            100 / locations.Count);
+                                                                                            locations.Count);
                                                                         })
                                                                     .ConfigureAwait(false)));
-                            // Reports 100 right after each request is queued, before it has
-                            // finished, so the bar can sit full while requests are still pending.
-                            progress.Report(100);
                         }
                     }
                     // Exceptions thrown by the bulkhead or the tasks end up here and are passed to
                     // onComplete below. Per-item geocoder errors never reach this point because
                     // the callback has already logged them.
                     await Task.WhenAll(workingTasks);
+                    progress.Report(100);
                     onComplete.Report(null);
                 }
                 catch (Exception ex)
