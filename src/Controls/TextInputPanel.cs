@@ -5,15 +5,15 @@ using DevExpress.XtraEditors.Mask;
 namespace RaldaNo.Controls
 {
     /// <summary>
-    /// A one-line text input
+    /// A text input over a TextBox
     /// </summary>
-    public class TextInputPanel : InputPanel
+    public abstract class TextBoxInputPanel : InputPanel
     {
-        public TextInputPanel() : base(new TextBox())
+        protected TextBoxInputPanel(TextBox textBox) : base(textBox)
         {
         }
 
-        private TextBox TextBox => (TextBox) this.Editor;
+        protected TextBox TextBox => (TextBox) this.Editor;
 
         public string Value
         {
@@ -25,6 +25,16 @@ namespace RaldaNo.Controls
         {
             get { return this.TextBox.MaxLength; }
             set { this.TextBox.MaxLength = value; }
+        }
+    }
+
+    /// <summary>
+    /// A one-line text input
+    /// </summary>
+    public class TextInputPanel : TextBoxInputPanel
+    {
+        public TextInputPanel() : base(new TextBox())
+        {
         }
 
         public char PasswordChar
@@ -49,24 +59,10 @@ namespace RaldaNo.Controls
     /// <summary>
     /// A multi-line text input
     /// </summary>
-    public class TDMemoEditControl : InputPanel
+    public class TDMemoEditControl : TextBoxInputPanel
     {
         public TDMemoEditControl() : base(new TextBox { Multiline = true, ScrollBars = ScrollBars.Vertical })
         {
-        }
-
-        private TextBox TextBox => (TextBox) this.Editor;
-
-        public string Value
-        {
-            get { return this.TextBox.Text; }
-            set { this.TextBox.Text = value; }
-        }
-
-        public int MaxTextLength
-        {
-            get { return this.TextBox.MaxLength; }
-            set { this.TextBox.MaxLength = value; }
         }
 
         public int SelectionLength
