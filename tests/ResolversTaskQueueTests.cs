@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using RaldaNo.HereMap.DataProvider;
@@ -53,6 +54,40 @@ namespace RaldaNo.Tests
             Assert.Equal(100, wrongSuburb.OutputAddress.Probability);
             Assert.Empty(unknown.GuessList);
             Assert.Null(unknown.OutputAddress);
+        }
+
+        [Fact]
+        public void WorkStillQueuedWhenDisposeTimesOutGoesOnToTheEnd()
+        {
+            StandIn.Use();
+            var silent = new TcpListener(IPAddress.Loopback, 0);
+            silent.Start();
+            HereSettings.BaseUrl = $"http://127.0.0.1:{((IPEndPoint) silent.LocalEndpoint).Port}/";
+            var slow = new ResolverTask(Address("12", "Smith Street", "Glebe", "NSW", "2042"));
+            var next = new ResolverTask(Address("7", "Nowhere Road", "Faketown", "NSW", "2999"));
+            var completed = new List<IResolverTask>();
+            using (var done = new CountdownEvent(2))
+            {
+                var queue = new ResolversTaskQueue(1);
+                queue.OnResolvingCompleted += task =>
+                {
+                    completed.Add(task);
+                    done.Signal();
+                };
+                queue.EnqueueTask(slow);
+                queue.EnqueueTask(next);
+                using (var unanswered = silent.AcceptTcpClient())
+                {
+                    // Waits out its thirty seconds with both tasks unfinished
+                    queue.Dispose();
+                    StandIn.Use();
+                }
+                silent.Stop();
+                Assert.True(done.Wait(20000));
+            }
+
+            Assert.Equal(new[] { slow, next }, completed);
+            Assert.Equal("Newtown", slow.OutputAddress.Suburb);
         }
 
         [Fact]

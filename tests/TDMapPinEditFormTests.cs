@@ -77,7 +77,8 @@ namespace RaldaNo.Tests
                         shown.Add(Find<Label>(form, "latLabelControl").Text);
                         shown.Add(Find<Label>(form, "lonLabelControl").Text);
                         code.Value = "NEW";
-                        form.ValidateChildren();
+                        Find<TDMemoEditControl>(form, "notesMemoEdit").Value = "back gate";
+                        form.ValidateChildren(ValidationConstraints.Enabled);
                         Find<Button>(form, "insertAddressSimpleButton").PerformClick();
                         shown.Add(Find<TDMemoEditControl>(form, "notesMemoEdit").Value);
                         Find<Button>(form, "saveSimpleButton").PerformClick();
@@ -86,9 +87,9 @@ namespace RaldaNo.Tests
                     results.Add(ShowAndDo(form, () => Find<Button>(form, "deleteSimpleButton").PerformClick()));
                 }
             });
-            Assert.Equal(new[] { "C1", "gate", "-033.89701", "151.17905", "gate\r\n1 Main Street, Glebe" }, shown);
+            Assert.Equal(new[] { "C1", "gate", "-033.89701", "151.17905", "back gate\r\n1 Main Street, Glebe" }, shown);
             Assert.Equal("NEW", pin.MapPin.Code);
-            Assert.Equal("gate\r\n1 Main Street, Glebe", pin.MapPin.Notes);
+            Assert.Equal("back gate\r\n1 Main Street, Glebe", pin.MapPin.Notes);
             Assert.Equal(new[] { DialogResult.OK, DialogResult.Cancel, DialogResult.Abort }, results.ToArray());
         }
 

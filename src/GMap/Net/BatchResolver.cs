@@ -76,8 +76,8 @@ namespace RaldaNo.GMap.Net
                                                                                                                           e);
                                                                                                 }
                                                                                             },
-                                                                                            result.Result,
-                                                                                            null,
+                                                                                            result.Status == TaskStatus.RanToCompletion ? result.Result : null,
+                                                                                            result.Exception?.GetBaseException(),
                                                                                             syncContext),
                                                      token).ConfigureAwait(false);
         }
@@ -112,8 +112,8 @@ namespace RaldaNo.GMap.Net
                                                                                                                    e);
                                                                                          }
                                                                                      },
-                                                                                     result.Result,
-                                                                                     null,
+                                                                                     result.Status == TaskStatus.RanToCompletion ? result.Result : null,
+                                                                                     result.Exception?.GetBaseException(),
                                                                                      syncContext),
                                                  token).ConfigureAwait(false);
         }
@@ -146,8 +146,8 @@ namespace RaldaNo.GMap.Net
                                                                                                                    e);
                                                                                          }
                                                                                      },
-                                                                                     result.Result,
-                                                                                     null,
+                                                                                     result.Status == TaskStatus.RanToCompletion ? result.Result : null,
+                                                                                     result.Exception?.GetBaseException(),
                                                                                      syncContext),
                                                  token).ConfigureAwait(false);
         }
@@ -205,10 +205,9 @@ namespace RaldaNo.GMap.Net
                                                                                                   addr);
                                                                                 processResult.Invoke(location, addr);
                                                                             }
-                                                                            // The increment is not atomic. Callbacks can run in
-                                                                            // parallel when no synchronization context was
-                                                                            // captured, so the count may come out short.
-                                                                            ++processed;
+                                                                            // Atomic, as callbacks can run in parallel when no
+                                                                            // synchronization context was captured.
+                                                                            Interlocked.Increment(ref processed);
 
                                                                             // Integer percentage of finished locations; the
                                                                             // explicit 100 after WhenAll covers rounding down.
@@ -299,7 +298,7 @@ namespace RaldaNo.GMap.Net
                                                                                                            status.Report($"Resolved {address}");
                                                                                                        }
 
-                                                                                                       ++processed;
+                                                                                                       Interlocked.Increment(ref processed);
 
                                                                                                        // With 3 addresses this reports 33, 66 and 100; the
                                                                                                        // explicit 100 after WhenAll covers rounding down.
@@ -391,7 +390,7 @@ namespace RaldaNo.GMap.Net
                                                                                                            status.Report("Resolved " + address);
                                                                                                        }
 
-                                                                                                       ++processed;
+                                                                                                       Interlocked.Increment(ref processed);
 
                                                                                                        // Integer percentage of finished addresses. With 200
                                                                                                        // addresses, the first results report 0 until two
@@ -441,7 +440,7 @@ namespace RaldaNo.GMap.Net
                 try
                 {
                     await RouteProvider.Instance
-                        .GetRouteAsync(new SimpleRoutePostRequest(wayPoints,null,1), new CancellationToken())
+                        .GetRouteAsync(new SimpleRoutePostRequest(wayPoints,null,1), cts.Token)
                         .ContinueWith(r =>
                                      {
                                          if(r?.Result == null)

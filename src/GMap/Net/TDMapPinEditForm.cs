@@ -577,7 +577,7 @@ namespace RaldaNo.GMap.Net
             this.notesMemoEdit.CaptionDock = System.Windows.Forms.DockStyle.Left;
             this.notesMemoEdit.CaptionWidth = 50;
             this.notesMemoEdit.Dock = System.Windows.Forms.DockStyle.Top;
-            this.notesMemoEdit.Enabled = false;
+            this.notesMemoEdit.Enabled = true;
             this.notesMemoEdit.IsMandatory = false;
             this.notesMemoEdit.IsValueRequired = false;
             this.notesMemoEdit.Location = new System.Drawing.Point(0, 75);

@@ -84,8 +84,9 @@ namespace RaldaNo.HereMap.DataProvider.Queues
                     if (aliveCnt > 0)
                     {                        
                         // This is only reported; workers still running at timeout are not stopped
-                        // here.
+                        // here, and the token source stays undisposed for them.
                         OnTaskQueueMessage?.Invoke($"[{aliveCnt}] Resolver tasks was interrupted. Time is out.");
+                        return;
                     }
                     break;
                 }
@@ -148,7 +149,7 @@ namespace RaldaNo.HereMap.DataProvider.Queues
                 }
                 try
                 {
-                    m_WorkingTasks++;
+                    Interlocked.Increment(ref m_WorkingTasks);
                     geocodeProvider.Resolve(new GeoCoder.AddressGeocodeRequest(task.InputAddress),
                                               (result, ex) => ProcessResult(task, result, ex),
                                               m_CTS.Token);
@@ -203,7 +204,7 @@ namespace RaldaNo.HereMap.DataProvider.Queues
                     // The count drops in finally so it also falls when a Resolve call throws. In
                     // that case the exception ends this worker and the completion event is not
                     // raised.
-                    m_WorkingTasks--;
+                    Interlocked.Decrement(ref m_WorkingTasks);
                 }
                 // Raised on the worker thread, outside the lock, once per real task, even when
                 // GuessList stayed empty.
