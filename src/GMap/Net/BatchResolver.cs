@@ -266,10 +266,7 @@ namespace RaldaNo.GMap.Net
                         else
                         {
                             status.Report("Working ... Please wait.");
-                            // The cast assumes MapAddress implements IMapAddress. If it does not,
-                            // the cast throws inside the queued task and the error is reported
-                            // through onComplete.
-                            workingTasks.Add(bulkhead.ExecuteAsync(async () => await ResolveAddress((IMapAddress)address,
+                            workingTasks.Add(bulkhead.ExecuteAsync(async () => await ResolveAddress(address,
                                                                                                    token,
                                                                                                    (addr, ex) =>
                                                                                                    {

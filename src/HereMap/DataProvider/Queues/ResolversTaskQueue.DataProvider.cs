@@ -54,8 +54,7 @@ namespace RaldaNo.HereMap.DataProvider.Queues
             // Create and start new tasks each backed by Resolver function.
             for (int i = 0; i < workerCount; i++)
             {
-                var task = Task.Run(() => Resolver());
-                m_Workers[i] = task;
+                m_Workers[i] = Task.Run(() => Resolver());
             }
         }
         public void Dispose()
@@ -226,7 +225,6 @@ namespace RaldaNo.HereMap.DataProvider.Queues
             }
             if (response.StatusCode != System.Net.HttpStatusCode.OK || !response.HasResponse)
             {
-                var innerEx = response.InnerException;
                 return;
             }
             var list = response.GetAddressList(
@@ -245,10 +243,10 @@ namespace RaldaNo.HereMap.DataProvider.Queues
             {
                 match.AddResult(result);
             }
-            var list2 = match.GetResult();
-            task.OutputAddress = list2.Count > 0 ? new TDMapCore.MapAddressView(list2[0]) : null;
+            var matchedAddresses = match.GetResult();
+            task.OutputAddress = matchedAddresses.Count > 0 ? new TDMapCore.MapAddressView(matchedAddresses[0]) : null;
 
-            foreach (var address in list2)
+            foreach (var address in matchedAddresses)
             {
                 // The penalty is subtracted only from the guesses copied into GuessList;
                 // OutputAddress is built first from the top result.
